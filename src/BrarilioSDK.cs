@@ -3,7 +3,7 @@ using System.Runtime.InteropServices;
 
 namespace BelroNix
 {
-    class BrarilioSDK
+    public class BrarilioSDK
     {
         // Number of tags from the controller that will be managed
         public const int MW_TAG_BUFFER_SIZE = 100;
