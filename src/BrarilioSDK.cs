@@ -61,7 +61,7 @@ namespace BelroNix
         [DllImport("MWController_DLLVC.dll")]
         public static extern int MW_GetMode(ref Int32 status);
 
-        [DllImport("MWController_DLLVC.dll")]
+        [DllImport("MWController_DLLVC.dll", CharSet = CharSet.Unicode)]
         public static extern void MW_GetVersionString(ref char buf, Int32 size);
 
         [DllImport("MWController_DLLVC.dll")]

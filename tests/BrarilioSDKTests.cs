@@ -78,6 +78,14 @@ public class BrarilioSDKTests : IDisposable
     }
 
     [Fact]
+    public void Version()
+    {
+        char[] version = new char[32];
+        MW_GetVersionString(ref version[0], version.Length);
+        Assert.Equal("MW stand-in 1.0", new string(version).TrimEnd('\0'));
+    }
+
+    [Fact]
     public void Outputs()
     {
         Assert.Equal((MW_OK, MW_OK, MW_OK), (MW_SetOutputPort(5), MW_SetOutput(1), MW_ClearOutput(0)));
