@@ -44,10 +44,10 @@ namespace BelroNix
         public static extern int MW_Dispatch();
 
         [DllImport("MWController_DLLVC.dll")]
-        public static extern int MW_GetAddress(ref UInt32 status);
+        public static extern int MW_GetAddress(ref UInt32 address);
 
         [DllImport("MWController_DLLVC.dll")]
-        public static extern int MW_GetAttenuator(ref Int32 status);
+        public static extern int MW_GetAttenuator(ref Int32 attenuator);
 
         [DllImport("MWController_DLLVC.dll")]
         public static extern int MW_GetBuffer(ref int nbr, IntPtr ids, int size);
@@ -56,10 +56,10 @@ namespace BelroNix
         public static extern int MW_GetClock(ref Int32 year, ref Int32 month, ref Int32 day, ref Int32 hour, ref Int32 min, ref Int32 sec);
 
         [DllImport("MWController_DLLVC.dll")]
-        public static extern int MW_GetInterval(ref Int32 status);
+        public static extern int MW_GetInterval(ref Int32 interval);
 
         [DllImport("MWController_DLLVC.dll")]
-        public static extern int MW_GetMode(ref Int32 status);
+        public static extern int MW_GetMode(ref Int32 mode);
 
         [DllImport("MWController_DLLVC.dll", CharSet = CharSet.Unicode)]
         public static extern void MW_GetVersionString(ref char buf, Int32 size);
